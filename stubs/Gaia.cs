@@ -74,8 +74,8 @@ namespace Gaia.WebWidgets
             string calls = "";
             foreach (PropertyInfo property in GetType().GetProperties(Members))
                 foreach (AjaxSerializableAttribute attribute in property.GetCustomAttributes(typeof(AjaxSerializableAttribute), true))
-                    if (property.GetValue(this, null) != null)
-                        calls += "Gaia.controls[" + Encode(ClientID) + "].set" + attribute.Name + "(" + Encode(property.GetValue(this, null)) + ");";
+                    if (property.GetValue(this, null) is object value)
+                        calls += "Gaia.controls[" + Encode(ClientID) + "].set" + attribute.Name + "(" + Encode(value) + ");";
             if (IsCallback)
             {
                 Page.Response.Write(calls);
