@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
-using System.Web.UI;
 using System.Web.UI.WebControls;
 using Gaia.WebWidgets;
 using Gaia.WebWidgets.HtmlFormatting;
