@@ -24,8 +24,7 @@ namespace Ria.Web.Controls
         {
             using (StringReader reader = new StringReader(json))
             {
-                JsonParser parser = new JsonParser(reader, true);
-                return parser.ParseObject();
+                return new JsonParser(reader, true).ParseObject();
             }
         }
     }
